@@ -2710,7 +2710,14 @@ void SetDifficultyEasy()
         }
         StopAllCoroutines();
         panelAchievementPopUp.SetActive(false);
-        ShowTrophyWon();
+        if (trophiesAchieved.Count > 0)
+        {
+            ShowAchievmentsGroupOnEnd();
+        }
+        else
+        {
+            ShowTrophyWon();
+        }
     }
     public void SetHighScore()
     {
@@ -3019,7 +3026,14 @@ void SetDifficultyEasy()
         else
         {
             panelInGameAchievements.SetActive(false);
-            ShowTrophyWon();
+            if (trophiesAchieved.Count > 0)
+            {
+                ShowTrophy(trophiesAchieved[0]);
+            }
+            else
+            {
+                ShowTrophyWon();
+            }
         }
     }
     public void ShowAchievmentsGroupOnEnd()
