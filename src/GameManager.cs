@@ -1463,6 +1463,7 @@ public class GameManager : MonoBehaviour
         Debug.Log("ju");
         if (!GameObject.FindWithTag("BallLock"))
         {
+            myCount = currentBallTexture;
             PlayerPrefs.SetString("CurrentBallTexture", ballTextures[myCount].name);
             ballSelectLabel.text = "Selected";
             Global.MY_BALL_TEXTURE = ballTextures[myCount];
