@@ -14,7 +14,8 @@ public static class Scene
         "storeLock", "ratePanel", "yesNoParent", "tutorialPopUp", "tutorialParent", "messagePopUp", "messageTitle",
         "tournamentPopUp", "okCancelParent", "waitPanelGameObject", "roomSelectionGameObject", "requestDialogGameObject",
         "newHighScore", "newCheckPoint", "achievementLock", "activityCancelParent", "multiplayerMessage", "storeParent",
-        "achievementsParent", "tournamentStartParent", "tournamentCheckpointParent", "gmNetworkParent", "offlineInfoParent"
+        "achievementsParent", "playerParent", "ballParent", "environmentParent", "tournamentStartParent",
+        "tournamentCheckpointParent", "gmNetworkParent", "offlineInfoParent"
     };
 
     // Reads the saved preferences, builds the Room scene and runs its first frame.
