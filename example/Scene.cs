@@ -108,14 +108,16 @@ public static class Scene
         return go;
     }
 
-    // A court: the player, the board's power-up and its text, no flames and no cars.
+    // A court: the player, the board's power-up and its text (hidden until play shows them), no flames and no cars.
     static void BuildCourt()
     {
         var player = new GameObject("Player");
         player.AddComponent<Animation>();
         player.AddComponent<BasketballPlayer>();
         Global.BOARD_POWERUP = new GameObject("BoardPowerUp");
+        Global.BOARD_POWERUP.SetActive(false);
         Global.BOARD_SPRITE = new GameObject("BoardText").AddComponent<UILabel>();
+        Global.BOARD_SPRITE.gameObject.SetActive(false);
         Global.NET_FLAMES = new ParticleSystem[0];
         Global.CarsArray = new GameObject[0];
     }

@@ -127,14 +127,12 @@ public class TweenColor : UITweener
     }
 }
 
-// Plays the tweens of its target (its own object when none is set) forward or back.
+// Plays the tweens of its object forward or back.
 public class UIButtonTween : MonoBehaviour
 {
-    public GameObject tweenTarget;
-
     public void Play(bool forward)
     {
-        foreach (var tw in (tweenTarget ? tweenTarget : gameObject).components.OfType<UITweener>()) tw.Play(forward);
+        foreach (var tw in gameObject.components.OfType<UITweener>()) tw.Play(forward);
     }
 }
 

@@ -16,7 +16,7 @@ public class Room
 public static class PhotonNetwork
 {
     public static bool offlineMode;
-    public static bool connected;
+    internal static bool connected;
     public static Room room;
 
     public static void ConnectUsingSettings(string gameVersion)

@@ -111,7 +111,7 @@ namespace UnityEngine
                     : parts[0] == "f" ? float.Parse(parts[2], CultureInfo.InvariantCulture) : (object)parts[2];
         }
 
-        public static void Save()
+        internal static void Save()
         {
             if (Engine.PrefsPath == null) return;
             File.WriteAllLines(Engine.PrefsPath, values.Select(kv => (kv.Value is int ? "i" : kv.Value is float ? "f" : "s")

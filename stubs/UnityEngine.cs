@@ -77,14 +77,10 @@ namespace UnityEngine
             }
         }
 
+        // Destroys the GameObject at the end of the frame, as the engine does.
         public static void Destroy(Object obj)
         {
-            if (obj is GameObject go) Engine.toDestroy.Add(go);
-            else if (obj is Component comp && !(comp is Transform))
-            {
-                comp.destroyed = true;
-                comp.gameObject.components.Remove(comp);
-            }
+            Engine.toDestroy.Add((GameObject)obj);
         }
     }
 
@@ -130,7 +126,6 @@ namespace UnityEngine
         }
 
         // Calls the method of that name, public or not, on each MonoBehaviour of this object.
-        public void SendMessage(string methodName) { SendMessage(methodName, null); }
         public void SendMessage(string methodName, object value)
         {
             bool received = false;
@@ -155,7 +150,7 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform { get { return gameObject.transform; } }
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-        internal override bool alive { get { return !destroyed && gameObject.alive; } }
+        internal override bool alive { get { return gameObject.alive; } }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
     }
 
@@ -262,7 +257,7 @@ namespace UnityEngine
         static float fixedTime;
         public const float FrameTime = 0.02f;
         public static bool QuitRequested;
-        public static string PrefsPath;
+        internal static string PrefsPath;
 
         public static IEnumerable<GameObject> Objects { get { return objects.Where(g => g.alive); } }
 
