@@ -136,11 +136,11 @@ namespace UnityEngine
 
         public static GameObject Find(string name)
         {
-            return Engine.objects.FirstOrDefault(g => g.alive && g.activeInHierarchy && g.name == name);
+            return Engine.objects.FirstOrDefault(g => g.activeInHierarchy && g.name == name);
         }
         public static GameObject FindWithTag(string tag)
         {
-            return Engine.objects.FirstOrDefault(g => g.alive && g.activeInHierarchy && g.tag == tag);
+            return Engine.objects.FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
         }
         public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
     }
@@ -246,6 +246,7 @@ namespace UnityEngine
             public float at; public int frame;
         }
 
+        // The objects not yet destroyed: DestroyNow takes an object out as it marks it destroyed.
         internal static List<GameObject> objects = new List<GameObject>();
         internal static List<GameObject> toDestroy = new List<GameObject>();
         internal static List<Routine> routines = new List<Routine>();
@@ -259,7 +260,7 @@ namespace UnityEngine
         public static bool QuitRequested;
         internal static string PrefsPath;
 
-        public static IEnumerable<GameObject> Objects { get { return objects.Where(g => g.alive); } }
+        public static IEnumerable<GameObject> Objects { get { return objects; } }
 
         // Registers a level; the first one is the level the program starts in. build adds its objects.
         public static void AddLevel(string name, Action build)
@@ -326,7 +327,7 @@ namespace UnityEngine
 
         static IEnumerable<MonoBehaviour> Behaviours()
         {
-            return objects.ToArray().Where(g => g.alive && g.activeInHierarchy)
+            return objects.ToArray().Where(g => g.activeInHierarchy)
                 .SelectMany(g => g.components.OfType<MonoBehaviour>().ToArray());
         }
 
