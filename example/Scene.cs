@@ -73,6 +73,7 @@ public static class Scene
         gm.myballTexture = new Material();
         gm.playerTexture = new Material();
         gm.SelectionSprites = new[] { "Citypark", "Garage", "StreetAlley" }.Select(n => new GameObject("Selected " + n)).ToArray();
+        foreach (GameObject selected in gm.SelectionSprites) selected.SetActive(false);
         gm.DifficultyButtons = new[] { new GameObject("Easy"), new GameObject("Hard") };
         gm.starsParent = Enumerable.Range(1, 3).Select(i => new GameObject("star" + i).AddComponent<UISprite>().transform).ToArray();
         gm.gameModeLabel = new[] { new GameObject("gameModeLabel").AddComponent<UILabel>() };

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -53,7 +54,9 @@ public class StoreTests : GameTest
     [Fact]
     public void CourtsAreSavedAndStreetAlleyFirstNeeds5000Xp()
     {
-        Do("OnStore", "OnEnvironmentSelect", "SelectEnvironment Citypark");
+        Do("OnStore", "OnEnvironmentSelect");
+        Assert.Equal(new[] { false, true, false }, gm.SelectionSprites.Select(Shown));
+        Do("SelectEnvironment Citypark");
         Assert.Equal("Citypark", PlayerPrefs.GetString("CurrentEnvironment"));
         Assert.True(Shown(gm.SelectionSprites[0]));
         Do("SelectEnvironment StreetAlley");
