@@ -3029,6 +3029,7 @@ void SetDifficultyEasy()
             panelInGameAchievements.SetActive(false);
             if (trophiesAchieved.Count > 0)
             {
+                StopCoroutine("ShowTrophyDisappear");
                 ShowTrophy(trophiesAchieved[0]);
             }
             else

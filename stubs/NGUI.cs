@@ -127,12 +127,15 @@ public class TweenColor : UITweener
     }
 }
 
-// Plays the tweens of its object forward or back.
+// Plays the tweens of its object forward or back; as the game's button tweens are set, it shows the object
+// when played forward and hides it after playing in reverse.
 public class UIButtonTween : MonoBehaviour
 {
     public void Play(bool forward)
     {
+        if (forward) gameObject.SetActive(true);
         foreach (var tw in gameObject.components.OfType<UITweener>()) tw.Play(forward);
+        if (!forward) gameObject.SetActive(false);
     }
 }
 

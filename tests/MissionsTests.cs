@@ -35,14 +35,17 @@ public class MissionsTests : GameTest
         Do("set BASKETS 2", "wait 0.1");
         Assert.Equal(2, Pref("BBTrophiesAchieved"));
         Assert.Equal("Bronze mission 1", gm.achvTitle.text);
-        Do("wait 4");
+        Assert.True(Shown(gm.panelAchievementPopUp));
+        Do("wait 2.5");
+        Assert.False(Shown(gm.panelAchievementPopUp));
+        Do("wait 1.5");
         Assert.Equal("Bronze mission 5", gm.achvTitle.text);
 
         Do("set BALLS_REMAINING 0");
         Assert.True(Shown(gm.panelInGameAchievements));
-        Do("wait 1.1");
+        Do("wait 1.5");
         Assert.Equal(0, gm.achievementGrid.transform.GetChild(0).GetComponent<TweenAlpha>().to);
-        Do("OnInGameAchievementClose");
+        Do("OnInGameAchievementClose", "wait 3");
         Assert.True(Shown(gm.panelTrophy));
         Assert.Equal("Bronze mission 1", gm.trophyTitle.text);
         Assert.True(Shown(gm.gmTrophies.GetChild(0).gameObject));
