@@ -44,7 +44,7 @@ public class Player
                     ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
                 break;
             default:
-                Send(w[0], w.Length > 1 ? w[1] : null);
+                Send(w[0], w.Length > 1 ? string.Join(" ", w, 1, w.Length - 1) : null);
                 break;
         }
         Engine.Frame();

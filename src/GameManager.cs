@@ -2711,7 +2711,7 @@ void SetDifficultyEasy()
         }
         StopAllCoroutines();
         panelAchievementPopUp.SetActive(false);
-        if (trophiesAchieved.Count > 0)
+        if (trophiesAchieved.Count > 0 && NetworkManager.instance.isOffLineMode)
         {
             ShowAchievmentsGroupOnEnd();
         }

@@ -100,7 +100,7 @@ public class NetworkManager : MonoBehaviour
         }
         else
         {
-            PhotonNetwork.LoadLevel(myRoomType.Contains("Park") ? "Citypark" : "Garage");
+            PhotonNetwork.LoadLevel(myRoomType.ToLower().Contains("park") ? "Citypark" : "Garage");
         }
     }
 

@@ -3,14 +3,14 @@ using Xunit;
 
 public class MultiplayerTests : GameTest
 {
-    // Home → lobby → a Garage room (stake 100) → the other player → missions → start.
-    void StartMatch()
+    // Home → lobby → a room (Garage: stake 100) → the other player → missions → start.
+    void StartMatch(string room = "Garage")
     {
         Do("OnPlayTutorial No", "OnConnect");
         Assert.Equal("Connecting...", gm.showActivityLabel.text);
         Do("wait 1");
         Assert.True(Shown(nm.roomSelectionGameObject));
-        Do("OnRoomSelect Garage");
+        Do("OnRoomSelect " + room);
         Assert.Equal("Joining Room...", gm.showActivityLabel.text);
         Do("wait 1");
         Assert.True(Shown(nm.waitPanelGameObject));
@@ -31,14 +31,15 @@ public class MultiplayerTests : GameTest
         Do("ReportOtherScore 3", "SetOtherBallTexture Basketball Texture C", "SetOtherPlayerTexture Red");
         Assert.Equal("3", gm.networkPlayerScore.text);
         Assert.Equal("Red", Global.OTHER_PLAYER_TEXTURE.name);
+        Assert.Equal("Basketball Texture C", Global.OTHER_BALL_TEXTURE.name);
         Do("wait 12.1");
         Assert.Contains(Global.BOARD_SPRITE.text, Global.POWERUPS_ARCADE);
-        Do("set BASKET_POINTS 10", "wait 38");
+        Do("set BASKETS 1", "set BASKET_POINTS 10", "wait 38");
         Assert.False(Shown(gm.panelGameOver));
         EndMatch();
         Assert.Equal("You have WON!", gm.gmResult.text);
         Assert.Equal("+ 200 XP", gm.gmXP.text);
-        Assert.Equal(600, Pref("BasketBallTotalXP"));
+        Assert.Equal(700, Pref("BasketBallTotalXP"));
         Assert.Equal(5, Pref("MultiplayerPlaysRemaining"));
         Do("OnGameOverMainMenu", "wait 2.1");
         Assert.Equal("Room", Application.loadedLevelName);
@@ -104,12 +105,13 @@ public class MultiplayerTests : GameTest
     [Fact]
     public void RestartAsksForARematchInTheSameRoomType()
     {
-        StartMatch();
+        StartMatch("Citypark");
+        Assert.Equal("Citypark", Application.loadedLevelName);
         EndMatch();
         Do("OnRestart");
         Assert.Equal("Joining Room...", gm.showActivityLabel.text);
         RunUntil(() => Global.IS_GAME_PLAYING);
-        Assert.Equal("Garage", PhotonNetwork.room.name);
+        Assert.Equal("Citypark", PhotonNetwork.room.name);
     }
 
     [Fact]
