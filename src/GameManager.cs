@@ -2831,7 +2831,7 @@ void SetDifficultyEasy()
                     gmXP.text = "+ " + NetworkManager.instance.myRoomPrice * 2 + " XP";
                     cor = Color.green;
                     PlayerPrefs.SetInt("BasketBallTotalXP", PlayerPrefs.GetInt("BasketBallTotalXP") + NetworkManager.instance.myRoomPrice);
-                    PlayerPrefs.SetInt("MultiplayerPlaysRemaining", Mathf.Clamp(PlayerPrefs.GetInt("MultiplayerPlaysRemaining") - 1, 0, 5));
+                    PlayerPrefs.SetInt("MultiplayerPlaysRemaining", Mathf.Clamp(PlayerPrefs.GetInt("MultiplayerPlaysRemaining") - 1, 0, 10));
                 }
                 else
                     if (Global.BASKET_POINTS < Global.OTHER_BASKET_POINTS)
@@ -2840,7 +2840,7 @@ void SetDifficultyEasy()
                         gmXP.text = "- " + NetworkManager.instance.myRoomPrice + " XP";
                         cor = Color.red;
                         PlayerPrefs.SetInt("BasketBallTotalXP", PlayerPrefs.GetInt("BasketBallTotalXP") - NetworkManager.instance.myRoomPrice);
-                        PlayerPrefs.SetInt("MultiplayerPlaysRemaining", Mathf.Clamp(PlayerPrefs.GetInt("MultiplayerPlaysRemaining") - 1, 0, 5));
+                        PlayerPrefs.SetInt("MultiplayerPlaysRemaining", Mathf.Clamp(PlayerPrefs.GetInt("MultiplayerPlaysRemaining") - 1, 0, 10));
                     }
                     else
                     {
@@ -2917,7 +2917,7 @@ void SetDifficultyEasy()
         {
             Destroy(t.gameObject);
         }
-        foreach (Transform t in achievements[PlayerPrefs.GetInt("BBCurrentAchievmentSet") - 1].transform)
+        foreach (Transform t in achievements[Mathf.Clamp(PlayerPrefs.GetInt("BBCurrentAchievmentSet"), 1, achievements.Length) - 1].transform)
         {
             Trophy trop = t.GetComponent<Trophy>();
             if (trop != null)
@@ -3226,11 +3226,11 @@ void SetDifficultyEasy()
                 }
                 break;
             case 4:
-                if (!PlayerPrefs.HasKey("BBAchieve41") || PlayerPrefs.GetInt("BBAchieve41") == 1)
+                if (PlayerPrefs.HasKey("BBAchieve41") && PlayerPrefs.GetInt("BBAchieve41") == 1)
                 {
                     AchieveTrophy("BBAchieve41");
                 }
-                if (!PlayerPrefs.HasKey("BBAchieve42") || PlayerPrefs.GetInt("BBAchieve42") == 1)
+                if (PlayerPrefs.HasKey("BBAchieve42") && PlayerPrefs.GetInt("BBAchieve42") == 1)
                 {
                     AchieveTrophy("BBAchieve42");
                 }
@@ -3254,7 +3254,7 @@ void SetDifficultyEasy()
                         }
                     }
                 }
-                if (!PlayerPrefs.HasKey("BBAchieve45") || PlayerPrefs.GetInt("BBAchieve45") == 1)
+                if (PlayerPrefs.HasKey("BBAchieve45") && PlayerPrefs.GetInt("BBAchieve45") == 1)
                 {
                     AchieveTrophy("BBAchieve45");
                 }

@@ -64,6 +64,18 @@ public class MissionsTests : GameTest
         Assert.Equal(0, Pref("BBCurrentAchievmentTrophies"));
     }
 
+    [Fact]
+    public void PastTheLastSetACareerStillStarts()
+    {
+        for (int m = 1; m <= 9; m++) PlayerPrefs.SetInt("BBAchieve5" + m, 0);
+        PlayerPrefs.SetInt("BBCurrentAchievmentSet", 5);
+        PlayerPrefs.SetInt("BBCurrentAchievmentTrophies", 9);
+        Relaunch();
+        Assert.Equal(6, Pref("BBCurrentAchievmentSet"));
+        Do("OnSinglePlayerSelect", "OnLevelSelect Tournament", "OnStorePlay");
+        RunUntil(() => Global.IS_GAME_PLAYING);
+    }
+
     // The rules of each set, as CheckAchievements has them: the keys a game with these counters awards.
     [Theory]
     [InlineData(1, "TimeTrial", 0, "BASKETS 1", "BBAchieve11 BBAchieve17")]
@@ -72,7 +84,7 @@ public class MissionsTests : GameTest
     [InlineData(2, "TimeTrial", 1, "BONUS 2", "BBAchieve25 BBAchieve29")]
     [InlineData(3, "Arcade", 0, "BASKET_POINTS 500", "BBAchieve32")]
     [InlineData(3, "SingleBall", 1, "BASKET_POINTS 100", "BBAchieve31 BBAchieve37")]
-    [InlineData(4, "Arcade", 0, "BASKET_POINTS 1500", "BBAchieve41 BBAchieve42 BBAchieve45 BBAchieve48")]
+    [InlineData(4, "Arcade", 0, "BASKET_POINTS 1500", "BBAchieve48")]
     [InlineData(5, "TimeTrial", 0, "BASKET_POINTS 1000", "BBAchieve56")]
     public void TheCurrentSetsRulesAwardTheirMissions(int set, string mode, int difficulty, string counter, string awarded)
     {
@@ -87,6 +99,17 @@ public class MissionsTests : GameTest
                 Assert.True((" " + awarded + " ").Contains(" " + key + " ") == PlayerPrefs.HasKey(key), key);
             }
         Assert.Equal(500 + awarded.Split(' ').Length * set * 100, Pref("BasketBallTotalXP"));
+    }
+
+    [Fact]
+    public void SetFourAwardsTheUnlockMissionOnceABallIsUnlocked()
+    {
+        PlayerPrefs.SetInt("BBCurrentAchievmentSet", 4);
+        Xp(1000);
+        Do("OnStore", "OnBallSelect", "SetBallTexture Right", "SetBallTexture Right", "UnlockSelection", "OnStoreBack");
+        Play("Arcade");
+        Assert.Equal(0, Pref("BBAchieve41"));
+        Assert.False(PlayerPrefs.HasKey("BBAchieve42") || PlayerPrefs.HasKey("BBAchieve45"));
     }
 
     [Fact]

@@ -40,7 +40,7 @@ public class MultiplayerTests : GameTest
         Assert.Equal("You have WON!", gm.gmResult.text);
         Assert.Equal("+ 200 XP", gm.gmXP.text);
         Assert.Equal(700, Pref("BasketBallTotalXP"));
-        Assert.Equal(5, Pref("MultiplayerPlaysRemaining"));
+        Assert.Equal(9, Pref("MultiplayerPlaysRemaining"));
         Do("OnGameOverMainMenu", "wait 2.1");
         Assert.Equal("Room", Application.loadedLevelName);
         Assert.Equal("Connecting...", gm.showActivityLabel.text);
@@ -49,7 +49,7 @@ public class MultiplayerTests : GameTest
     }
 
     [Theory]
-    [InlineData(3, 10, "You have lost the Game", 400, 5)]
+    [InlineData(3, 10, "You have lost the Game", 400, 9)]
     [InlineData(5, 5, "This Match is a Tie", 500, 10)]
     public void LostAndTie(int mine, int other, string result, int xp, int plays)
     {
