@@ -70,7 +70,8 @@ public class Player
         foreach (GameObject go in Engine.Objects)
         {
             string path = Path(go);
-            for (int n = 2; now.ContainsKey("shown " + path) || now.ContainsKey("label " + path); n++) path = Path(go) + "#" + n;
+            for (int n = 2; now.ContainsKey("shown " + path) || now.ContainsKey("label " + path)
+                || now.ContainsKey("sprite " + path); n++) path = Path(go) + "#" + n;
             bool widget = go.GetComponent<UILabel>() != null || go.GetComponent<UISprite>() != null
                 || go.GetComponent<UISlider>() != null || go.GetComponent<AudioSource>() != null;
             if (go.activeInHierarchy && !widget) now["shown " + path] = "";
