@@ -2010,11 +2010,11 @@ public class GameManager : MonoBehaviour
             }
             if (PlayerPrefs.GetInt("Difficulty") == 0)
             {
-                ((Component)Global.POWER_SLIDER).gameObject.SetActive(true);
+                Global.POWER_SLIDER.gameObject.SetActive(true);
             }
             else
             {
-                ((Component)Global.POWER_SLIDER).gameObject.SetActive(false);
+                Global.POWER_SLIDER.gameObject.SetActive(false);
             }
         }
         
@@ -3091,8 +3091,7 @@ void SetDifficultyEasy()
 
     void CheckAchievements()
     {
-        int airIndex = PlayerPrefs.GetInt("BBCurrentAchievmentSet");
-        switch (airIndex)
+        switch (PlayerPrefs.GetInt("BBCurrentAchievmentSet"))
         {
             case 1:
                 if (!PlayerPrefs.HasKey("BBAchieve11") && Global.BASKETS > 0)
